@@ -1,0 +1,10 @@
+using System;
+
+namespace GoogleMobileAds.Api{
+	/// <summary>
+	/// Carries the message given when an ad fails to load.
+	/// </summary>
+	public class AdFailedToLoadEventArgs : EventArgs{
+        public string Message {get; set;}
+    }
+}
