@@ -26,7 +26,7 @@ public class JobTests
 	public void StartGameShowsHiddenCardsEmptyLabelSixTilesAndPause()
 	{
 		string shown = Play.Run(Play.NewFolder(), "en", "wait 2", TapStart, "wait 2.5", "show");
-		List<string> cards = Lines(shown, "WordCard"), tiles = Lines(shown, "Letter");
+		List<string> cards = Play.Lines(shown, "WordCard"), tiles = Play.Lines(shown, "Letter");
 		Assert.All(cards, c => Assert.Matches(@"^\?{3,6}$", c));
 		Assert.Contains($"| Label(Clone) | Found 0/{cards.Count} (0.0%)", shown);
 		Assert.Equal(6, tiles.Count);
@@ -250,13 +250,10 @@ public class JobTests
 		foreach (string text in new[] { "スタート", "日本語ステージ", "英語ステージ", "その他のアプリ" }) {
 			Assert.Contains("| PenButton(Clone) | " + text, shown);
 		}
-		Assert.Equal(Words("ja").Count, Lines(shown, "StageCard").Count);
+		Assert.Equal(Words("ja").Count, Play.Lines(shown, "StageCard").Count);
 		Assert.Contains("| StageCard(Clone) | 1:？？？？？？(0 / 6語 - 0.0%)", shown);
 		Assert.Contains("Binding.reportScoreJA(0)", shown);
 	}
-
-	static List<string> Lines(string shown, string name) =>
-		shown.Split('\n').Where(l => l.Contains($"| {name}(Clone) | ")).Select(l => l.Split(" | ", 3)[2]).ToList();
 
 	static string Sorted(string s) => string.Concat(s.OrderBy(c => c));
 

@@ -107,6 +107,10 @@ static class Play
 	/// <summary>An answer whose card is still hidden.</summary>
 	public static string Hidden => Answers.First(a => !Texts("WordCard").Contains(a));
 
+	/// <summary>The texts of the named objects in the player's printed "show" lines.</summary>
+	public static List<string> Lines(string shown, string name) =>
+		shown.Split('\n').Where(l => l.Contains($"| {name}(Clone) | ")).Select(l => l.Split(" | ", 3)[2]).ToList();
+
 	/// <summary>Runs the built player as a new launch and returns what it printed.</summary>
 	public static string Run(string folder, string lang, params string[] commands)
 	{
