@@ -73,7 +73,7 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component, new()
 		{
 			T component = Attach(new T());
-			if (component is MonoBehaviour b) {
+			if (component is MonoBehaviour b && !prefab) {
 				Host.Call(b, "Awake", Host.NoArg);
 			}
 			return component;
