@@ -31,8 +31,10 @@ public class JobTests
 		Assert.Contains($"| Label(Clone) | Found 0/{cards.Count} (0.0%)", shown);
 		Assert.Equal(6, tiles.Count);
 		Assert.Contains("| PauseButton(Clone) | Pause", shown);
-		string word = Words("en").Single(w => Sorted(w.Key) == Sorted(string.Concat(tiles))).Key;
-		Assert.Equal(Words("en")[word].Count, cards.Count);
+		Play.Launch();
+		WordManager.InitList();
+		int stage = Enumerable.Range(0, WordManager.Count()).Single(i => Sorted(WordManager.GetWord(i)) == Sorted(string.Concat(tiles)));
+		Assert.Equal(WordManager.GetAnswers(stage).Count, cards.Count);
 	}
 
 	[Fact]
@@ -250,14 +252,15 @@ public class JobTests
 		foreach (string text in new[] { "スタート", "日本語ステージ", "英語ステージ", "その他のアプリ" }) {
 			Assert.Contains("| PenButton(Clone) | " + text, shown);
 		}
-		Assert.Equal(Words("ja").Count, Play.Lines(shown, "StageCard").Count);
+		Play.Launch();
+		UserData.currentLang = "ja";
+		WordManager.InitList();
+		Assert.Equal(WordManager.Count(), Play.Lines(shown, "StageCard").Count);
+		UserData.currentLang = "en";
+		WordManager.InitList();
 		Assert.Contains("| StageCard(Clone) | 1:？？？？？？(0 / 6語 - 0.0%)", shown);
 		Assert.Contains("Binding.reportScoreJA(0)", shown);
 	}
 
 	static string Sorted(string s) => string.Concat(s.OrderBy(c => c));
-
-	static Dictionary<string, List<string>> Words(string lang) =>
-		File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "Resources", $"WordAndAnswers_{lang}.txt"))
-			.Select(l => l.Split(" : ")).ToDictionary(p => p[0], p => p[1].Split(", ").ToList());
 }
