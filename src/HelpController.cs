@@ -75,6 +75,8 @@ public class HelpController : MonoBehaviour
                 Collider[] hit = Physics.OverlapSphere(tapPoint, 0.0f);
                 if (hit.Length > 0) {
                     PushButton(hit[0].gameObject);
+                } else {
+                    MovePage(currentPage);
                 }
             } else {
                 // A drag that is neither a swipe nor a tap snaps back to the current page.

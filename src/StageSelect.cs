@@ -83,6 +83,8 @@ public class StageSelect : MonoBehaviour
 				Collider[] hit = Physics.OverlapSphere(position, 0.0f);
 				if (hit.Length > 0) {
 					PushButton(hit[0].gameObject);
+				} else {
+					MovePage(currentPage);
 				}
 			}
 			// そのままの位置に戻す
