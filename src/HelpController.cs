@@ -223,7 +223,7 @@ public class HelpController : MonoBehaviour
     /// </summary>
     private void MovePage(int page)
     {
-        if (page != currentPage) {
+        if (Mathf.Clamp(page, 1, pages) != currentPage) {
             AudioManager.PlayPageSE();
         }
         

@@ -320,7 +320,7 @@ public class StageSelect : MonoBehaviour
 	/// </summary>
 	private void MovePage(int page)
 	{
-		if (page != currentPage) {
+		if (Mathf.Clamp(page, 1, pages) != currentPage) {
 			AudioManager.PlayPageSE();
 		}
 

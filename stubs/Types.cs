@@ -73,6 +73,7 @@ namespace UnityEngine
 	{
 		public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
+		public static int Clamp(int value, int min, int max) => Math.Max(min, Math.Min(value, max));
 	}
 
 	public static class Random
