@@ -259,9 +259,10 @@ public class Title : MonoBehaviour
 	void EndTitle(Component oncompletetarget , string oncomplete)
 	{
 		enabled = false;
-		// Stops running tweens, including the shake loop, so no callback runs on buttons about to
-		// be destroyed.
+		// Stops running tweens, including the shake loop on the title's buttons, so no callback runs
+		// on buttons about to be destroyed.
 		iTween.Stop(gameObject, true);
+		iTween.Stop(rootOfTitle, true);
 		Hashtable hash = new Hashtable();
 		hash.Add("x" , -8);		hash.Add("time" , 0.5f);
 		hash.Add("easetype" , iTween.EaseType.easeInBack);
