@@ -23,12 +23,12 @@ public class Message : MonoBehaviour
         args.Add("time", 0.5f);
         args.Add("easetype", iTween.EaseType.easeOutBounce);
         // The string must match the method name. oncompleteparams passes the sound clip to it.
-        args.Add("oncomplete", "ShakeMassage");
+        args.Add("oncomplete", "ShakeMessage");
         args.Add("oncompleteparams", SE);
         iTween.ScaleFrom(gameObject, args);
     }
 
-    private void ShakeMassage(AudioClip SE)
+    private void ShakeMessage(AudioClip SE)
     {
         AudioManager.PlaySE(SE);
         Hashtable args = new Hashtable();

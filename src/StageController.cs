@@ -278,7 +278,7 @@ public class StageController : MonoBehaviour {
 		Binding.showThisApp();
 	}
 
-	void EndStage(Component oncompletetraget, string oncomplete) {
+	void EndStage(Component oncompletetarget, string oncomplete) {
 		enabled = false;
 		wordList.RemoveWordCards();
 		if (letterList) {
@@ -294,7 +294,7 @@ public class StageController : MonoBehaviour {
 		param.Add("amount", Vector3.up * 4f);
 		param.Add("time", 0.3f);
 		param.Add("delay", 0.5f);
-		param.Add("oncompletetarget", oncompletetraget.gameObject);
+		param.Add("oncompletetarget", oncompletetarget.gameObject);
 		param.Add("oncomplete", oncomplete);
 		iTween.MoveBy(wordList.gameObject, param);
 		Destroy(rootOfStage, 1.1f);
