@@ -109,7 +109,7 @@ public class HelpController : MonoBehaviour
             // + 16.
             helpPages[i].transform.position += i * Vector3.right * INTERVAL_X;
             helpPages[i].transform.parent = rootOfHelpPages.transform;
-            (helpPages[i].transform.GetChild(0)).GetComponent<Renderer>().material.mainTexture = helpPageTextures[i];
+            helpPages[i].transform.GetChild(0).GetComponent<Renderer>().material.mainTexture = helpPageTextures[i];
             helpPages[i].GetComponent<TextMesh>().text = (i + 1) + "/" + pages;
         }
 
@@ -170,7 +170,7 @@ public class HelpController : MonoBehaviour
             AudioManager.PlayButtonSE();
             args.Add("amount", Vector3.one * 0.1f);
             // Returning to the title begins only after the button's shake finishes.
-            args.Add("oncomplete", "StageSelectPushBackButton");
+            args.Add("oncomplete", "HelpPushBackButton");
             iTween.ShakeScale(obj, args);
         } else if (obj == leftButton) {
             args.Add("amount", Vector3.left * 0.2f);
@@ -187,7 +187,7 @@ public class HelpController : MonoBehaviour
     /// Slides the current page left and drops the buttons 2 units. The back button's tween carries
     /// the callback that leaves the help screen.
     /// </summary>
-    private void StageSelectPushBackButton()
+    private void HelpPushBackButton()
     {
         AudioManager.PlayPageSE();
 
@@ -206,11 +206,11 @@ public class HelpController : MonoBehaviour
 
         // The callback keys are added after the other two calls, for the back button's move.
         args.Add("oncompletetarget", gameObject);
-        args.Add("oncomplete", "StageSelectPushBackButtonEnd");
+        args.Add("oncomplete", "HelpPushBackButtonEnd");
         iTween.MoveBy(backButton, args);
     }
 
-    private void StageSelectPushBackButtonEnd()
+    private void HelpPushBackButtonEnd()
     {
         // Needs an object tagged GameController that has a Title component.
         GameObject.FindGameObjectWithTag("GameController").GetComponent<Title>().DisplayTitle();
