@@ -31,10 +31,10 @@ public class TitleLogo : MonoBehaviour
 		// RandomRotateBack returns it to 0.
 		float angle = Random.Range(-360f , 360f);
 		float time = Random.Range(0.3f , 1.0f);
-		float d = Random.Range(1.0f , 2.0f);
+		float delay = Random.Range(1.0f , 2.0f);
 		Hashtable logoHash = new Hashtable();
 		logoHash.Add("z" , angle);
-		logoHash.Add("time" , time);		logoHash.Add("delay" , d);
+		logoHash.Add("time" , time);		logoHash.Add("delay" , delay);
 		logoHash.Add("oncompletetarget" , gameObject);
 		logoHash.Add("oncomplete" , "RandomRotateBack");
 		iTween.RotateTo(transform.GetChild(0).gameObject , logoHash);
