@@ -130,7 +130,7 @@ public class StageSelect : MonoBehaviour
 
 		// 表示中のページのステージカードを画面外から移動させる
 		Hashtable movePageParams = new Hashtable();
-		movePageParams.Add("x", 8);
+		movePageParams.Add("x", INTERVAL_X);
 		movePageParams.Add("time", 0.3f);
 		movePageParams.Add("onstart", "PlaySE");
 		movePageParams.Add("easetype", iTween.EaseType.easeOutBounce);
@@ -274,7 +274,7 @@ public class StageSelect : MonoBehaviour
 	{
 		// 表示中のページのステージカードを画面外へ移動する
 		Hashtable deleteParams = new Hashtable();
-		deleteParams.Add("x", -8);
+		deleteParams.Add("x", -INTERVAL_X);
 		deleteParams.Add("time", 0.3f);
 		deleteParams.Add("onstart", "PlaySE");
 		deleteParams.Add("easetype", iTween.EaseType.easeInBack);
@@ -394,9 +394,9 @@ public class StageSelect : MonoBehaviour
 			startParams.Remove("amount");
 			// Even rows fly out to the left and odd rows to the right.
 			if (i % 2 == 0) {
-				startParams.Add("amount", Vector3.left * 8.0f);
+				startParams.Add("amount", Vector3.left * INTERVAL_X);
 			} else {
-				startParams.Add("amount", Vector3.right * 8.0f);
+				startParams.Add("amount", Vector3.right * INTERVAL_X);
 			}
 			startParams.Remove("delay");
 			startParams.Add("delay", i * 0.05f);
