@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>The rules the jobs rest on: word lists, saved data, texts, layout, paging and dialogs.</summary>
+/// <summary>The rules the features rest on: word lists, saved data, texts, layout, paging and dialogs.</summary>
 public class RuleTests
 {
 	[Fact]

@@ -4,8 +4,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>One test a job of the game, played through the player's scene with taps and frames.</summary>
-public class JobTests
+/// <summary>One test per feature of the game, played through the player's scene with taps and frames.</summary>
+public class FeatureTests
 {
 	// Where the title places its buttons on a 640 x 1136 screen.
 	const string TapStart = "tap 440 530", TapJapanese = "tap 392 398", TapEnglish = "tap 344 265",
