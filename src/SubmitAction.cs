@@ -12,7 +12,7 @@ public class SubmitAction : MonoBehaviour
         if (_isCorrect) {
             MoveToCenter("CorrectAction");
         } else {
-            MoveToCenter("InCorrectAction");
+            MoveToCenter("IncorrectAction");
         }
     }
     
@@ -46,7 +46,7 @@ public class SubmitAction : MonoBehaviour
         EndAction();
     }
 
-    private void InCorrectAction()
+    private void IncorrectAction()
     {
         AudioManager.PlayIncorrectActionSE();
 
