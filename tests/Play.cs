@@ -72,10 +72,11 @@ static class Play
 		Tap("Submit", wait);
 	}
 
-	/// <summary>Starts the stage from the title: a random one, or the saved one continued.</summary>
+	/// <summary>Starts a random stage afresh from the title, with earlier tests' resume point dropped.</summary>
 	public static void StartGame()
 	{
 		Launch();
+		UserData.SetContinueData(string.Empty);
 		Tap("Start", 2.5f);
 	}
 
